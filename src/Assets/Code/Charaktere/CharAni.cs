@@ -143,6 +143,7 @@ public class CharAni : MonoBehaviour {
     IEnumerator EntferneRollSperre() {
         yield return new WaitForSeconds(0.6f);
         rollSperre = false;
+        ani.SetInteger("Laufen", 0);
     }
 
     int GegnerHatButtonOn() {

@@ -1,0 +1,124 @@
+// The host's part of Unity's player: loads the first scene, runs frames, turns typed commands into the
+// engine's input and prints what a player would see (scene, texts once typed out, hearts; Debug lines as they come).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Globalization;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityStandardAssets.CrossPlatformInput;
+using TMPro;
+
+public static class Program
+{
+    static string szene;
+    static int herzen = -1;
+    static readonly Dictionary<Graphic, (string text, int frames)> gesehen = new Dictionary<Graphic, (string, int)>();
+    static readonly Dictionary<Graphic, string> gezeigt = new Dictionary<Graphic, string>();
+
+    public static void Main(string[] args)
+    {
+        PlayerPrefs.File = Path.Combine(AppContext.BaseDirectory, "spielstand.txt");
+        SzenenBau.Registrieren();
+        string start = args.Length > 0 ? args[0] : "Menu";
+        if (start != "Menu")
+        {
+            // As the menu does before it loads a story scene.
+            TextManager.DialogeEinlesen();
+            PlayerPrefs.SetInt("HP", 6);
+        }
+        Host.Load(start);
+        Laufen(0.3f);
+        Console.WriteLine("Befehle: move X Y, jump, fire, click NAME, type TEXT, wait SEKUNDEN, quit");
+        string zeile;
+        while (!Host.Quit && (zeile = Console.ReadLine()) != null)
+        {
+            string[] w = zeile.Trim().Split(' ', 2);
+            string rest = w.Length > 1 ? w[1] : "";
+            switch (w[0])
+            {
+                case "move":
+                    string[] a = rest.Split(' ');
+                    CrossPlatformInputManager.SetAxis("Horizontal", float.Parse(a[0], CultureInfo.InvariantCulture));
+                    CrossPlatformInputManager.SetAxis("Vertical", float.Parse(a[1], CultureInfo.InvariantCulture));
+                    break;
+                case "jump":
+                    CrossPlatformInputManager.SetButtonDown("Jump");
+                    break;
+                case "fire":
+                    CrossPlatformInputManager.SetButtonDown("Fire1");
+                    break;
+                case "click":
+                    var knopf = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.name == rest);
+                    if (knopf == null) Console.WriteLine("Kein Knopf " + rest);
+                    else knopf.onClick.Invoke();
+                    break;
+                case "type":
+                    var feld = UnityEngine.Object.FindObjectsOfType<InputField>().FirstOrDefault();
+                    if (feld != null) feld.text = rest;
+                    break;
+                case "wait":
+                    Laufen(float.Parse(rest, CultureInfo.InvariantCulture));
+                    continue;
+                case "quit":
+                    return;
+                case "":
+                    continue;
+                default:
+                    Console.WriteLine("Unbekannter Befehl: " + w[0]);
+                    continue;
+            }
+            Laufen(0.3f);
+        }
+    }
+
+    // Runs frames and prints what changed on the screen.
+    static void Laufen(float sekunden)
+    {
+        for (int i = (int)Math.Round(sekunden * 60); i > 0 && !Host.Quit; i--)
+        {
+            Host.Frame();
+            Zeigen();
+        }
+    }
+
+    static void Zeigen()
+    {
+        string jetzt = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+        if (jetzt != szene)
+        {
+            szene = jetzt;
+            gesehen.Clear();
+            gezeigt.Clear();
+            Console.WriteLine("== Szene " + szene);
+        }
+        var sichtbar = UnityEngine.Object.FindObjectsOfType<Graphic>();
+        foreach (var weg in gesehen.Keys.Except(sichtbar).ToList())
+        {
+            gesehen.Remove(weg);
+            gezeigt.Remove(weg);
+        }
+        foreach (var g in sichtbar)
+        {
+            string text = g is Text t ? t.text : g is TextMeshProUGUI tmp ? tmp.text : null;
+            if (string.IsNullOrEmpty(text) || !g.enabled) continue;
+            var alt = gesehen.GetValueOrDefault(g);
+            int frames = alt.text == text ? alt.frames + 1 : 0;
+            gesehen[g] = (text, frames);
+            // Printed once the text has stood still for a moment (a line that types out is printed whole).
+            if (frames == 12 && gezeigt.GetValueOrDefault(g) != text)
+            {
+                gezeigt[g] = text;
+                Console.WriteLine("[" + g.name + "] " + text);
+            }
+        }
+        var leiste = GameObject.FindGameObjectsWithTag("HerzLeiste");
+        int rot = leiste.Count(h => h.GetComponent<RawImage>().texture == SzenenBau.Rot);
+        if (leiste.Length > 0 && rot != herzen)
+        {
+            herzen = rot;
+            Console.WriteLine("Herzen: " + new string('♥', rot) + new string('♡', leiste.Length - rot));
+        }
+    }
+}

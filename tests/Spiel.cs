@@ -1,0 +1,69 @@
+// Shared by the tests: a fresh engine per test with the game's texts read as the menu reads them, and input as the engine takes it.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityStandardAssets.CrossPlatformInput;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class Spiel : IDisposable
+{
+    protected readonly List<string> ausgabe = new List<string>();
+
+    protected Spiel()
+    {
+        Host.Reset();
+        Host.Scenes.Clear();
+        SzenenBau.Registrieren();
+        Host.Output = ausgabe.Add;
+        MenuManager.AnfangsScene = "Samurai";
+        VorStadtManager.kommtVonStadt = false;
+        DungeonManager.letzterRaum = "Graveyard";
+        DungeonManager.musikTime = 0;
+        TextManager.GuiEinlesen();
+        TextManager.DialogeEinlesen();
+        PlayerPrefs.SetInt("HP", 6);
+    }
+
+    // Registers a layout under the scene's name, loads it as SceneManager would and runs its first frame.
+    protected static void Lade(string szene, Action layout = null)
+    {
+        if (layout != null)
+        {
+            Host.Scenes[szene] = layout;
+        }
+        Host.Load(szene);
+        Host.Frame();
+    }
+
+    protected static string Szene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+
+    protected static void Warte(float sekunden) => Host.Run(sekunden);
+
+    protected static void Druecke(string knopf)
+    {
+        CrossPlatformInputManager.SetButtonDown(knopf);
+        Host.Frame();
+    }
+
+    protected static void Achsen(float h, float v)
+    {
+        CrossPlatformInputManager.SetAxis("Horizontal", h);
+        CrossPlatformInputManager.SetAxis("Vertical", v);
+    }
+
+    protected static void Klicke(string name)
+    {
+        UnityEngine.Object.FindObjectsOfType<Button>().Single(b => b.name == name).onClick.Invoke();
+        Host.Frame();
+    }
+
+    protected static T Finde<T>(string name) where T : Component =>
+        UnityEngine.Object.FindObjectsOfType<T>().Single(c => c.name == name);
+
+    // No script threw and no animation event or clip went astray.
+    public void Dispose() => Assert.DoesNotContain(ausgabe, l => l.StartsWith("Exception") || l.StartsWith("Error"));
+}

@@ -65,6 +65,7 @@ public class CharAni : MonoBehaviour {
         isBlocking = false;
         follow = cam.gameObject.GetComponent<Follow>();
         camControl = cam.gameObject.GetComponent<CameraController>();
+        AktualisiereHerzen();
     }
 
     void InitialisiereHerzen()

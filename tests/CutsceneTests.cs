@@ -20,16 +20,13 @@ public class CutsceneTests : Spiel
 
     public CutsceneTests() => PlayerPrefs.SetString("Spielername", "Kenji");
 
-    bool Bis(Func<bool> c, float max = 30)
+    // As Spiel.Bis, noting each frame which cheer the crowd plays.
+    new bool Bis(Func<bool> c, float max = 30) => Spiel.Bis(() =>
     {
-        for (int i = 0; i < max * 60 && !c(); i++)
-        {
-            Host.Frame();
-            for (int n = 1; zuschauer && n < 7; n++)
-                if (zuschauer.GetCurrentAnimatorStateInfo(0).IsName("jubeln" + n)) jubel.Add(n);
-        }
+        for (int n = 1; zuschauer && n < 7; n++)
+            if (zuschauer.GetCurrentAnimatorStateInfo(0).IsName("jubeln" + n)) jubel.Add(n);
         return c();
-    }
+    }, max);
 
     void Zeigt(params string[] zeilen)
     {

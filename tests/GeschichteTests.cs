@@ -8,13 +8,6 @@ using Xunit;
 using static SzenenBau;
 using Object = UnityEngine.Object;
 
-public class Zuhoerer : MonoBehaviour, IStoryManager
-{
-    public List<string> log = new List<string>();
-    public void HatInteragiert(GameObject g) => log.Add("Hat:" + g.name);
-    public void InteraktionBegonnen(GameObject g) => log.Add("Beginn:" + g.name);
-}
-
 public class GeschichteTests : Spiel
 {
     CanvasAni can;
@@ -24,12 +17,6 @@ public class GeschichteTests : Spiel
     StehendInteragieren vaterA, tuer, tor, anmelder;
 
     static List<string> Z(List<string> liste, params int[] i) => i.Select(n => TextManager.FormatiereText(liste[n])).ToList();
-
-    static void Bis(Func<bool> f, float max = 30)
-    {
-        for (int i = 0; i < max * 60 && !f(); i++) Host.Frame();
-        Assert.True(f());
-    }
 
     // Full lines that a cutscene's text shows while weiter holds.
     static List<string> Mitlesen(Text t, List<string> v, Func<bool> weiter, float max)
@@ -46,10 +33,10 @@ public class GeschichteTests : Spiel
     List<string> Rede()
     {
         var z = new List<string>();
-        Bis(() => can.textboxAktiv);
+        Assert.True(Bis(() => can.textboxAktiv));
         while (can.textboxAktiv)
         {
-            Bis(() => can.canWeiter);
+            Assert.True(Bis(() => can.canWeiter));
             z.Add(can.btnText.text);
             Druecke("Jump");
         }
@@ -318,10 +305,10 @@ public class GeschichteTests : Spiel
         Achsen(0, 0);
         Assert.Equal(Z(v, 28, 29, 25), Rede());
         Gegner g = null;
-        Bis(() => (g = Object.FindObjectsOfType<Gegner>().FirstOrDefault()) != null && g.buttonOn);
+        Assert.True(Bis(() => (g = Object.FindObjectsOfType<Gegner>().FirstOrDefault()) != null && g.buttonOn));
         Druecke("Jump");
         Assert.Equal(Z(v, 30, 31), Rede());
-        Bis(() => (g = Object.FindObjectsOfType<Gegner>().FirstOrDefault()) != null && spieler.gegnerListe.Contains(g.gameObject));
+        Assert.True(Bis(() => (g = Object.FindObjectsOfType<Gegner>().FirstOrDefault()) != null && spieler.gegnerListe.Contains(g.gameObject)));
         Assert.Equal("VaterKampf", g.name);
         for (int i = 0; i < 8 && g.leben > 0; i++)
         {
@@ -334,6 +321,6 @@ public class GeschichteTests : Spiel
         Assert.Equal(Z(TextManager.statist, 40, 41, 42, 43), Rede());
         Assert.Equal(Z(v, 38, 39, 40, 41, 42), Rede());
         Assert.Equal("Haus", PlayerPrefs.GetString("startScene"));
-        Bis(() => Szene == "Haus", 5);
+        Assert.True(Bis(() => Szene == "Haus", 5));
     }
 }

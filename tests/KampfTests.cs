@@ -7,20 +7,13 @@ using Xunit;
 
 public class KampfTests : Spiel
 {
-    class Ohr : MonoBehaviour, IStoryManager
-    {
-        public List<string> gehoert = new List<string>();
-        public void HatInteragiert(GameObject g) => gehoert.Add(g.name);
-        public void InteraktionBegonnen(GameObject g) { }
-    }
-
     static CharAni Arena(Action mehr = null, bool ohr = false)
     {
         Lade("Arena", () =>
         {
             SzenenBau.Spieler();
             var cam = SzenenBau.Spielercam(0, -4).gameObject;
-            if (ohr) cam.AddComponent<Ohr>();
+            if (ohr) cam.AddComponent<Zuhoerer>();
             else
             {
                 var d = cam.AddComponent<DungeonManager>();
@@ -38,12 +31,6 @@ public class KampfTests : Spiel
     static int HP => PlayerPrefs.GetInt("HP");
     static Texture Herz(int i) => Finde<RawImage>("Herz" + i).texture;
     static float Distanz => Finde<CameraController>("Spielercam").desiredDistance;
-
-    static void BisButton(Gegner g)
-    {
-        for (int i = 0; i < 600 && !g.buttonOn; i++) Host.Frame();
-        Assert.True(g.buttonOn);
-    }
 
     static void Schlage(float h = 0, float v = 0)
     {
@@ -152,7 +139,7 @@ public class KampfTests : Spiel
         Druecke("Fire1");
         Warte(3);
         Assert.False(knopf.activeSelf);
-        BisButton(g);
+        Assert.True(Bis(() => g.buttonOn, 10));
         Assert.True(knopf.activeSelf);
         for (int i = 0; i < 300 && !g.waffeCol.enabled; i++) Host.Frame();
         Assert.True(Im(g, "schlagen"));
@@ -170,7 +157,7 @@ public class KampfTests : Spiel
         Assert.True(Im(g, "tot"));
         Assert.Empty(s.gegnerListe);
         Assert.Equal((4f, 0f), (Distanz, follow.tiltVector.y));
-        Assert.Equal(new[] { "Ork" }, Finde<Ohr>("Spielercam").gehoert);
+        Assert.Equal(new[] { "Hat:Ork" }, Finde<Zuhoerer>("Spielercam").log);
         Warte(2);
         Assert.True(g == null);
         Assert.Equal(5, HP);
@@ -218,7 +205,7 @@ public class KampfTests : Spiel
             herz = Herzstueck(-2.5f);
             SzenenBau.Box(SzenenBau.Neu("Abgrund", null, "Abgrund", 0, -1, -6), 2);
         });
-        BisButton(g);
+        Assert.True(Bis(() => g.buttonOn, 10));
         for (int i = 0; i < 300 && HP == 6; i++) Host.Frame();
         Assert.Equal(5, HP);
         Assert.Same(SzenenBau.Schwarz, Herz(6));
@@ -285,7 +272,7 @@ public class KampfTests : Spiel
         PlayerPrefs.SetInt("HP", 1);
         Gegner g = null;
         var s = Arena(() => g = SzenenBau.Feind("Ork", 0, 6, 1));
-        BisButton(g);
+        Assert.True(Bis(() => g.buttonOn, 10));
         for (int i = 0; i < 300 && HP == 1; i++) Host.Frame();
         Assert.Equal(0, HP);
         Assert.Same(SzenenBau.Schwarz, Herz(1));

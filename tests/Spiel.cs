@@ -9,6 +9,14 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
+// A story manager that notes what it hears.
+public class Zuhoerer : MonoBehaviour, IStoryManager
+{
+    public List<string> log = new List<string>();
+    public void HatInteragiert(GameObject g) => log.Add("Hat:" + g.name);
+    public void InteraktionBegonnen(GameObject g) => log.Add("Beginn:" + g.name);
+}
+
 public abstract class Spiel : IDisposable
 {
     protected readonly List<string> ausgabe = new List<string>();
@@ -42,6 +50,16 @@ public abstract class Spiel : IDisposable
     protected static string Szene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 
     protected static void Warte(float sekunden) => Host.Run(sekunden);
+
+    // Runs frames until the condition holds, for max seconds at the most; tells whether it holds.
+    protected static bool Bis(Func<bool> bedingung, float max = 30)
+    {
+        for (int i = 0; i < max * 60 && !bedingung(); i++)
+        {
+            Host.Frame();
+        }
+        return bedingung();
+    }
 
     protected static void Druecke(string knopf)
     {

@@ -16,6 +16,7 @@ public static class Program
     static int herzen = -1;
     static readonly Dictionary<Graphic, (string text, int frames)> gesehen = new Dictionary<Graphic, (string, int)>();
     static readonly Dictionary<Graphic, string> gezeigt = new Dictionary<Graphic, string>();
+    static readonly Dictionary<Transform, int> knoepfe = new Dictionary<Transform, int>();
 
     public static void Main(string[] args)
     {
@@ -91,6 +92,7 @@ public static class Program
             szene = jetzt;
             gesehen.Clear();
             gezeigt.Clear();
+            knoepfe.Clear();
             Console.WriteLine("== Szene " + szene);
         }
         var sichtbar = UnityEngine.Object.FindObjectsOfType<Graphic>();
@@ -112,6 +114,19 @@ public static class Program
                 gezeigt[g] = text;
                 Console.WriteLine("[" + g.name + "] " + text);
             }
+        }
+        // The green button: an enemy is about to strike (block with Jump), or the player can talk to its owner.
+        var an = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.name == "GreenButton").Select(t => t.parent).ToList();
+        foreach (var k in knoepfe.Keys.Except(an).ToList())
+        {
+            if (knoepfe[k] > 1) Console.WriteLine("Grüner Knopf aus: " + k.name);
+            knoepfe.Remove(k);
+        }
+        foreach (var k in an)
+        {
+            // Printed from its second frame on: an enemy's button is on for one frame until its Start hides it.
+            knoepfe[k] = knoepfe.GetValueOrDefault(k) + 1;
+            if (knoepfe[k] == 2) Console.WriteLine("Grüner Knopf an: " + k.name);
         }
         var leiste = GameObject.FindGameObjectsWithTag("HerzLeiste");
         int rot = leiste.Count(h => h.GetComponent<RawImage>().texture == SzenenBau.Rot);

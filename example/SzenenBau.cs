@@ -254,7 +254,7 @@ public static class SzenenBau
         Spieler(78, -70);
         var tm = Spielercam(78, -66).gameObject.AddComponent<TrainingManager>();
         CutsceneUi(out _, out tm.fadeBild);
-        tm.vater = Npc("Vater", 80, -70, "Vater", 24, 26);
+        tm.vater = Npc("Vater", 82, -70, "Vater", 24, 26);
         tm.onkel = Inaktiv(Npc("Onkel_Npc", 76, -64, "npc", 40, 41, 42, 43).gameObject);
         tm.laufOnkel = Inaktiv(Neu("LaufOnkel"));
         tm.cam2 = Inaktiv(Kamera("Cam2", true).gameObject);

@@ -191,6 +191,24 @@ public class KampfTests : Spiel
         Assert.Equal(6, HP);
     }
 
+    // Each enemy near the player waits half to all of 4 s per enemy in the player's list before it strikes: two wait at least 4 s.
+    [Fact]
+    public void ZweiGegnerWartenLaengerAufIhrenSchlag()
+    {
+        Gegner g = null, h = null;
+        var s = Arena(() => { g = SzenenBau.Feind("Ork", 0, 6, 3); h = SzenenBau.Feind("Wache", -4, 4, 3); });
+        var nah = new Dictionary<Gegner, float>();
+        for (int i = 0; i < 600 && !(g.buttonOn || h.buttonOn); i++)
+        {
+            Host.Frame();
+            foreach (var x in new[] { g, h })
+            {
+                if (!nah.ContainsKey(x) && Vector3.Distance(x.transform.position, s.transform.position) < 3) nah[x] = Time.time;
+            }
+        }
+        Assert.InRange(Time.time - nah[g.buttonOn ? g : h], 4, 8);
+    }
+
     static GameObject Herzstueck(float z) => SzenenBau.Box(SzenenBau.Neu("Herz", null, "Herz", 0, 0, z), 1).gameObject;
 
     // Job 7: an enemy's weapon costs a heart, a heart picked up gives it back, the Abgrund kills and the Menu loads 5 s later.

@@ -199,6 +199,7 @@ public class TrainingManager : MonoBehaviour, IStoryManager
     {
         yield return new WaitForSeconds(3);
         vaterBlocken.gameObject.SetActive(false);
+        spieler.RemoveGegner(vaterBlocken.GetComponent<Gegner>());
         spieler.gameObject.transform.LookAt(vater.transform);
         spieler.ForceTalk(vater.gameObject);
     }

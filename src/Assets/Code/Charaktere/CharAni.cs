@@ -398,9 +398,9 @@ public class CharAni : MonoBehaviour {
 	}
 
     public void AddGegner(Gegner gegner) {
-        AktualisiereHitIntervall();
         if (!gegnerListe.Contains(gegner.gameObject)) {
             gegnerListe.Add(gegner.gameObject);
+            AktualisiereHitIntervall();
             gegner.VonSpielerGeaddet();
             if (gegnerListe.Count == 1) {
                 camControl.desiredDistance = cam.gameObject.GetComponent<CameraLook>().kampfDistanz;

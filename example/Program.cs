@@ -41,8 +41,13 @@ public static class Program
             {
                 case "move":
                     string[] a = rest.Split(' ');
-                    CrossPlatformInputManager.SetAxis("Horizontal", float.Parse(a[0], CultureInfo.InvariantCulture));
-                    CrossPlatformInputManager.SetAxis("Vertical", float.Parse(a[1], CultureInfo.InvariantCulture));
+                    if (a.Length < 2 || !Zahl(a[0], out float x) || !Zahl(a[1], out float y))
+                    {
+                        Console.WriteLine("Befehl: move X Y");
+                        continue;
+                    }
+                    CrossPlatformInputManager.SetAxis("Horizontal", x);
+                    CrossPlatformInputManager.SetAxis("Vertical", y);
                     break;
                 case "jump":
                     CrossPlatformInputManager.SetButtonDown("Jump");
@@ -60,7 +65,8 @@ public static class Program
                     if (feld != null) feld.text = rest;
                     break;
                 case "wait":
-                    Laufen(float.Parse(rest, CultureInfo.InvariantCulture));
+                    if (Zahl(rest, out float sekunden)) Laufen(sekunden);
+                    else Console.WriteLine("Befehl: wait SEKUNDEN");
                     continue;
                 case "quit":
                     return;
@@ -73,6 +79,8 @@ public static class Program
             Laufen(0.3f);
         }
     }
+
+    static bool Zahl(string s, out float f) => float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out f);
 
     // Runs frames and prints what changed on the screen.
     static void Laufen(float sekunden)

@@ -200,7 +200,7 @@ public class CutsceneSamurai : MonoBehaviour
 
     private void ChangeShader()
     {
-        var standard = Shader.Find("Mobile/Diffuse");
+        var diffShader = Shader.Find("Mobile/Diffuse");
 
         var renderers = FindObjectsOfType<Renderer>();
 
@@ -208,7 +208,7 @@ public class CutsceneSamurai : MonoBehaviour
         {
             if (renderer.material.shader.name.Equals("Standard"))
             {
-                renderer.material.shader = standard;
+                renderer.material.shader = diffShader;
             }
         }
     }

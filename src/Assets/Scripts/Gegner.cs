@@ -88,17 +88,17 @@ public class Gegner : MonoBehaviour {
     /// <returns></returns>
     private IEnumerator AngriffTimer()
     {
-        bool laufSperre = spieler.GetComponent<CharAni>().laufSperre;
+        bool laufSperre = spieler.laufSperre;
         timerSperre = true;
         yield return new WaitForSeconds(UnityEngine.Random.Range(hitIntervall/2, hitIntervall));
         
 
-        if (laufSperre && spieler.GetComponent<CharAni>().laufSperre)
+        if (laufSperre && spieler.laufSperre)
         {
-            spieler.GetComponent<CharAni>().laufSperre = false;
+            spieler.laufSperre = false;
         }
 
-        if (spieler.GetComponent<CharAni>().isBlocking)
+        if (spieler.isBlocking)
         {
             timerSperre = false;
         }
@@ -207,7 +207,7 @@ public class Gegner : MonoBehaviour {
 
     public void ColOn()
     {
-        if (!spieler.GetComponent<CharAni>().isBlocking)
+        if (!spieler.isBlocking)
         {
             waffeCol.enabled = true;
         }
